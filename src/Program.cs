@@ -56,7 +56,7 @@ namespace QRCode
                     }
                     if (vArguments[0].ToLower() == "data")
                     {
-                        data = vArguments[1].ToLower();
+                        data = vArguments[1];
                     }
 
                     if (vArguments[0].ToLower() == "encoding")
@@ -80,7 +80,7 @@ namespace QRCode
 
                     if (vArguments[0].ToLower() == "output")
                     {
-                        output = vArguments[1].ToLower();
+                        output = vArguments[1];
                     }
                 }
                 // Both modes need output: for encode it is the picture to write, for decode the
