@@ -47,6 +47,11 @@ namespace QRCode
                     // A limit of 2 keeps any later '=' inside the value, e.g. "data=a=b" gives key
                     // "data" and value "a=b".
                     string[] vArguments = args[i].Split(new char[] { '=' }, 2);
+                    // An argument with no '=' carries no value, so it is skipped.
+                    if (vArguments.Length < 2)
+                    {
+                        continue;
+                    }
                     
                     // Keys are matched case-insensitively, and a repeated key keeps its last
                     // value.
