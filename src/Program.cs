@@ -132,8 +132,7 @@ namespace QRCode
                                 // Convert.ToInt16 throws on non-numeric text or values outside
                                 // -32768..32767. Bad size stops the run before anything is
                                 // encoded.
-                                int scale = Convert.ToInt16(size);
-                                qrCodeEncoder.QRCodeScale = scale;
+                                qrCodeEncoder.QRCodeScale = Convert.ToInt16(size);
                             }
                             catch (Exception ex)
                             {
@@ -144,8 +143,7 @@ namespace QRCode
                             {
                                 // Unlike size, a bad version only prints a message and goes on, so
                                 // the encoder keeps its own default version.
-                                int version2 = Convert.ToInt16(version);
-                                qrCodeEncoder.QRCodeVersion = version2;
+                                qrCodeEncoder.QRCodeVersion = Convert.ToInt16(version);
                             }
                             catch (Exception ex)
                             {
