@@ -92,10 +92,10 @@ namespace QRCode
                 // picture to read.
                 if (output != "")
                 {
-                    string[] fileExtension = output.Split('.');
+                    string[] outputParts = output.Split('.');
                     // The extension is whatever follows the last dot, e.g. "c:\qr.v2.png" gives
                     // "png".
-                    dotType = fileExtension[fileExtension.Length - 1].ToLower();
+                    dotType = outputParts[outputParts.Length - 1].ToLower();
 
                     if (type == "encode")
                     {
